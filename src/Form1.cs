@@ -249,6 +249,7 @@ namespace TimTool
                 if (pictureBox1.Image != null)
                 {
                     pictureBox1.Image.Dispose();
+                    pictureBox1.Image = null;
                 }
                 // name_tim_file still names the previous TIM here, so its preview file is the one
                 // removed.
@@ -260,7 +261,7 @@ namespace TimTool
                 label2.Text = "";
                 get_info(ip.FileName);
                 tim_File = ip.FileName;
-                label2.Text = label2.Text + tim_File.Substring(tim_File.LastIndexOf("\\") + 1);
+                label2.Text = label2.Text + tim_File.Substring(tim_File.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 button3.Enabled = true;
                 comboBox1.Enabled = true;
             }
@@ -678,8 +679,8 @@ namespace TimTool
                         case 4:
                             TIMdata.PMODE = 0;
                             // Per-row padding: a 4-bit row is w / 2 bytes, rounded up to a
-                            // multiple of 4. A width of 20 gives 10 bytes and 2 pad bytes. The 16-
-                            // and 24-bit cases do the same for w*2 and w*3 bytes.
+                            // multiple of 4. A width of 20 gives 10 bytes and 2 pad bytes. The 8-,
+                            // 16- and 24-bit cases do the same for w, w*2 and w*3 bytes.
                             skip = iTIM.Image_w / 2;
                             if (skip % 4 != 0)
                             {
@@ -692,6 +693,15 @@ namespace TimTool
                             break;
                         case 8:
                             TIMdata.PMODE = 1;
+                            skip = iTIM.Image_w;
+                            if (skip % 4 != 0)
+                            {
+                                skip = (4 - (skip % 4));
+                            }
+                            else
+                            {
+                                skip = 0;
+                            }
                             break;
                         case 16:
                             TIMdata.PMODE = 2;
@@ -826,6 +836,10 @@ namespace TimTool
                                     {
                                         TIMdata.CLUT_data[0, i].STP = 0;
                                     }
+                                    if (checkAlpha(TIMdata.CLUT_data[0, i].R, TIMdata.CLUT_data[0, i].G, TIMdata.CLUT_data[0, i].B) == 1)
+                                    {
+                                        TIMdata.CLUT_data[0, i].STP = 1;
+                                    }
                                 }
                                 else
                                 {
@@ -866,6 +880,10 @@ namespace TimTool
                                     else
                                     {
                                         TIMdata.CLUT_data[0, i].STP = 0;
+                                    }
+                                    if (checkAlpha(TIMdata.CLUT_data[0, i].R, TIMdata.CLUT_data[0, i].G, TIMdata.CLUT_data[0, i].B) == 1)
+                                    {
+                                        TIMdata.CLUT_data[0, i].STP = 1;
                                     }
                                 }
                                 else
@@ -956,7 +974,13 @@ namespace TimTool
                         {
                             if (TIMdata.PMODE == 1)
                             {
+                                if (cSkip == iTIM.Image_w / 2)
+                                {
+                                    fs_bmp.Position = fs_bmp.Position + skip;
+                                    cSkip = 0;
+                                }
                                 pixel_tmp[i] = br_bmp.ReadUInt16();
+                                cSkip++;
                             }
                             else
                             {
@@ -1541,9 +1565,9 @@ namespace TimTool
 
         /// <summary>
         /// Rewrites an indexed BMP so its pixels start at 0x76 (14 + 40 + 64) for 4-bit, or at
-        /// 0x43E for 8-bit. Zero entries are inserted after the existing palette and the offset at
-        /// 0x0A is patched. A file already at that offset is copied unchanged, and the original is
-        /// then replaced.
+        /// 0x436 (14 + 40 + 1024) for 8-bit. Zero entries are inserted after the existing palette
+        /// and the offset at 0x0A is patched. A file already at that offset is copied unchanged,
+        /// and the original is then replaced.
         /// </summary>
         public void bmpClutFixer(string bmpFile)
         {
@@ -1569,7 +1593,7 @@ namespace TimTool
             byte hdr2 = br_bmp.ReadByte();
             if (hdr2 == 0x08)
             {
-                bt2 = 0x43E; //(8bit)
+                bt2 = 0x436; //(8bit)
             }
             if (hdr2 < 16)
             {
@@ -1712,7 +1736,7 @@ namespace TimTool
                     }
                     // Info and palette files live under <base>_data, e.g. tex_data\tex_info.bin
                     // and tex_data\tex.pal.
-                    string timInfo = tmpStr + "_data\\" + tmpStr.Substring(tmpStr.LastIndexOf("\\") + 1);
+                    string timInfo = tmpStr + "_data\\" + tmpStr.Substring(tmpStr.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
                     string paletteFile = timInfo + ".pal";
                     string imgFile = tmpStr;
@@ -1819,7 +1843,7 @@ namespace TimTool
                     // The base name comes from the first file up to its last underscore, so names
                     // like tex_0.bmp are expected.
                     string info_name = fileNames[0].Substring(0, fileNames[0].LastIndexOf("_"));
-                    info_name = info_name.Substring(info_name.LastIndexOf("\\") + 1);
+                    info_name = info_name.Substring(info_name.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                     string info_file = fileNames[0].Substring(0, fileNames[0].LastIndexOf("_")) + "_data\\" + info_name;
                     string info_output = info_file + "_info.bin";
                     string tim_base = fileNames[0].Substring(0, fileNames[0].LastIndexOf("_"));
@@ -2017,7 +2041,6 @@ namespace TimTool
                     colorCount = int.Parse(str.Substring(str.LastIndexOf(" ")));
                     colorCount = colorCount / 4;
 
-                    pos = fs_clr.Position;
                     str = sr.ReadLine();
                     string[] color = str.Split(' ');
                     //color 1
@@ -2037,7 +2060,11 @@ namespace TimTool
                     str = color[0].Substring(8, 2);
                     paletteBase[1] = Convert.ToInt32(str, 16);
 
+                    // The reader has buffered the file, so it is rewound with the stream and the
+                    // header line is skipped again.
                     fs_clr.Position = pos;
+                    sr.DiscardBufferedData();
+                    sr.ReadLine();
                     i = 0;
                     while (i < colorCount)
                     {
@@ -3254,10 +3281,10 @@ namespace TimTool
                                 }
                             case 16:
                                 {
-                                    skip = TIMdataImg.Image_w;
+                                    skip = TIMdataImg.Image_w * 2;
                                     if (skip % 4 != 0)
                                     {
-                                        skip = (4 - (skip % 4)) * 2;
+                                        skip = 4 - (skip % 4);
                                         vwp = new byte[skip];
                                     }
                                     else
@@ -3796,6 +3823,7 @@ namespace TimTool
             if (pictureBox1.Image != null)
             {
                 pictureBox1.Image.Dispose();
+                pictureBox1.Image = null;
             }
             if (System.IO.File.Exists(name_tim_file + ".tmp") == true)
             {
@@ -3807,7 +3835,7 @@ namespace TimTool
             {
                 Directory.CreateDirectory(dir2);
             }
-            dir2 = dir2 + dir.Substring(dir.LastIndexOf("\\") + 1);
+            dir2 = dir2 + dir.Substring(dir.LastIndexOf(Path.DirectorySeparatorChar) + 1);
             int ret = 0;
             //Single image
             if (checkBox1.Checked == false)
@@ -4265,10 +4293,10 @@ namespace TimTool
                                 }
                             case 16:
                                 {
-                                    skip = TIMdataImg.Image_w;
+                                    skip = TIMdataImg.Image_w * 2;
                                     if (skip % 4 != 0)
                                     {
-                                        skip = (4 - (skip % 4)) * 2;
+                                        skip = 4 - (skip % 4);
 
                                         vwp = new byte[skip];
                                     }
@@ -4609,6 +4637,7 @@ namespace TimTool
                 if (pictureBox1.Image != null)
                 {
                     pictureBox1.Image.Dispose();
+                    pictureBox1.Image = null;
                 }
                 tim_to_tmp(name_tim_file, name_tim_file + ".tmp", comboBox1.SelectedIndex);
                 pictureBox1.Image = Image.FromFile(name_tim_file + ".tmp");
@@ -4628,6 +4657,7 @@ namespace TimTool
             if (pictureBox1.Image != null)
             {
                 pictureBox1.Image.Dispose();
+                pictureBox1.Image = null;
             }
             if (System.IO.File.Exists(name_tim_file + ".tmp") == true)
             {
