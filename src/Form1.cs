@@ -503,6 +503,11 @@ namespace TimTool
                     {
                         data[i] = 1;
                     }
+                    // A row of odd width ends with 2 pad bytes.
+                    if (w % 2 == 1 && i % w == w - 1)
+                    {
+                        fs.Position = fs.Position + 2;
+                    }
                 }
                 br.Close();
                 fs.Close();
@@ -2491,6 +2496,8 @@ namespace TimTool
                     count++;
                 }
                 counter = counter - w;
+                // Each row is padded to a multiple of 4 bytes.
+                fs_bmp.Position = fs_bmp.Position + (4 - (w / 2) % 4) % 4;
             }
             br_bmp.Close();
             fs_bmp.Close();

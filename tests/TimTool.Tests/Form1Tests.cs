@@ -105,16 +105,17 @@ namespace TimTool.Tests
             Assert.Equal(before.Take(8).Concat(old.Skip(8).Take(76)).Concat(before.Skip(8 + 44)), after);
         }
 
+        // An odd width: the mask's rows end with pad bytes.
         [Fact]
         public void MaskExtractedFromA16BitTimSetsStpOnTheSamePixels()
         {
-            ushort[] pixels = { 0x801f, 0x03e0, 0x8000, 0x7c00, 0x0000, 0xffff, 0x1234, 0x9234 };
-            WriteTim(P("tex.tim"), 2, null, 0, 0, 0, 64, 0, 4, 2, pixels.SelectMany(BitConverter.GetBytes).ToArray());
+            ushort[] pixels = { 0x801f, 0x03e0, 0x8000, 0x7c00, 0x0000, 0xffff };
+            WriteTim(P("tex.tim"), 2, null, 0, 0, 0, 64, 0, 3, 2, pixels.SelectMany(BitConverter.GetBytes).ToArray());
             Control<CheckBox>("checkBox8").Checked = true;
             Form.tim_to_bmp(P("tex.tim"), P("tex.bmp"), Info, P("tex.pal"), 0, P("tex_mask.bmp"));
             Assert.True(File.Exists(P("tex_mask.bmp")));
 
-            WriteBmp(P("plain.bmp"), 16, 4, 2, null, (x, y) => x * 0x421 + y);
+            WriteBmp(P("plain.bmp"), 16, 3, 2, null, (x, y) => x * 0x421 + y);
             Control<CheckBox>("checkBox7").Checked = true;
             Assert.Equal(2, Form.bmp_to_tim(P("plain.bmp"), P("new.tim"), Info, P("tex_mask.bmp"), 16));
 
@@ -155,13 +156,14 @@ namespace TimTool.Tests
             }
         }
 
+        // 12 pixels a row: 6 bytes and 2 pad bytes.
         [Fact]
         public void MultiImagePacksOneClutPerImage()
         {
             uint[] palette = new uint[16];
             palette[1] = 0xffffff;
-            WriteBmp(P("tex_0.bmp"), 4, 8, 2, palette, (x, y) => x % 2);
-            WriteBmp(P("tex_1.bmp"), 4, 8, 2, palette, (x, y) => y);
+            WriteBmp(P("tex_0.bmp"), 4, 12, 2, palette, (x, y) => x % 2);
+            WriteBmp(P("tex_1.bmp"), 4, 12, 2, palette, (x, y) => (x / 3 + y) % 2);
             Directory.CreateDirectory(P("tex_data"));
             Form.createDummyInfoFile(P("tex_data\\tex_info.bin"), 4);
             Assert.Equal(4, Form.bmpBit(P("tex_0.bmp")));
@@ -172,10 +174,10 @@ namespace TimTool.Tests
 
             byte[] tim = File.ReadAllBytes(P("tex.tim"));
             Assert.Equal(76, BitConverter.ToInt32(tim, 8));
-            for (int k = 0; k < 16; k++)
+            for (int k = 0; k < 24; k++)
             {
                 int index = (tim[96 + k / 2] >> (4 * (k % 2))) & 15;
-                Assert.Equal((k % 8) % 2 * 2 + k / 8, index);
+                Assert.Equal(k % 12 % 2 * 2 + (k % 12 / 3 + k / 12) % 2, index);
             }
         }
 
