@@ -16,7 +16,7 @@ namespace TimTool.Tests
             return bits == 4 ? Palette16 : bits == 8 ? Enumerable.Range(0, 256).Select(i => (uint)(i * 0x010203)).ToArray() : null;
         }
 
-        private int Image(int bits, int x, int y)
+        private static int Image(int bits, int x, int y)
         {
             return bits == 4 ? (x + 3 * y) % 16 : bits == 8 ? x * 40 + y : bits == 16 ? (x * 1234 + y * 99) & 0x7fff : x * 0x1f3d5b + y * 0x70605;
         }
