@@ -228,6 +228,11 @@ namespace TimTool
                         }
                 }
             }
+            else
+            {
+                br.Close();
+                fs.Close();
+            }
         }
 
         /// <summary>

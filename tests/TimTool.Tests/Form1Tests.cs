@@ -130,6 +130,9 @@ namespace TimTool.Tests
         public void FilesOfAnotherFormatAreRefused()
         {
             File.WriteAllBytes(P("bad.tim"), new byte[64]);
+            Form.get_info(P("bad.tim"));
+            Form1.strTIMClutFile = P("bad.tim");
+            Assert.Equal("Not a TIM file!", new Form3().Controls.Find("label1", true)[0].Text);
             Assert.Equal(0, Form.tim_to_bmp(P("bad.tim"), P("bad.bmp"), P("bad_info.bin"), P("bad.pal"), 0, P("mask.bmp")));
 
             byte[] core = new byte[64];
