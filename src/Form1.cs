@@ -618,9 +618,12 @@ namespace TimTool
                 }
             }
 
+            FileStream fs_bmp = null;
+            FileStream fs_tim = null;
+            FileStream fs_info = null;
             try
             {
-                FileStream fs_bmp = new FileStream(bmpImage, FileMode.Open);
+                fs_bmp = new FileStream(bmpImage, FileMode.Open);
                 BinaryReader br_bmp = new BinaryReader(fs_bmp);
 
                 if (System.IO.File.Exists(timImg) == true)
@@ -628,10 +631,10 @@ namespace TimTool
                     System.IO.File.Delete(timImg);
                 }
 
-                FileStream fs_tim = new FileStream(timImg, FileMode.CreateNew);
+                fs_tim = new FileStream(timImg, FileMode.CreateNew);
                 BinaryWriter bw = new BinaryWriter(fs_tim);
 
-                FileStream fs_info = new FileStream(infoFile, FileMode.Open);
+                fs_info = new FileStream(infoFile, FileMode.Open);
                 BinaryReader br_info = new BinaryReader(fs_info);
                 int tmp;
                 int i;
@@ -1422,6 +1425,19 @@ namespace TimTool
             }
             catch (Exception ex)
             {
+                // The files opened so far are released, so a later try can open them again.
+                if (fs_bmp != null)
+                {
+                    fs_bmp.Close();
+                }
+                if (fs_tim != null)
+                {
+                    fs_tim.Close();
+                }
+                if (fs_info != null)
+                {
+                    fs_info.Close();
+                }
                 System.Windows.Forms.MessageBox.Show("An error occured during this operation:\n"+ex.Message, "Tim Tool", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
                 // 0x3ea = 1002, the same code the width checks return.
                 return 0x3ea;
@@ -1904,7 +1920,7 @@ namespace TimTool
                                     info_path = info_file + info_path + ".pal";
 
                                     ret = bmpStoTim(pathFiles, info_path, info_output, tim_base + "_block" + n.ToString() + ".tim");
-                                    // bmpStoTim returns 0 only after an exception; the loop then
+                                    // bmpStoTim returns 0 when it wrote no block; the loop then
                                     // stops and nothing is combined.
                                     if (ret == 0)
                                     {
@@ -2001,8 +2017,8 @@ namespace TimTool
         /// <summary>
         /// Builds one block TIM at timFile from 2-4 two-colour 4-bit BMPs. The two colours are the
         /// palette's first entry and the first entry that differs from it in A, R, G or B. A
-        /// missing palette file is first created from the first image. Returns 0 after an exception
-        /// and 1 otherwise, including after the palette and image-count error messages.
+        /// missing palette file is first created from the first image. Returns 1 when the block is
+        /// written, and 0 after an exception or the palette and image-count error messages.
         /// </summary>
         public int bmpStoTim(string[] bmpImage, string paletteFile, string infoFile, string timFile)
         {
@@ -2233,17 +2249,22 @@ namespace TimTool
                             break;
                         default:
                             System.Windows.Forms.MessageBox.Show("Num image error!", "Tim tool", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
-                            break;
+                            return 0;
                     }
                 }
                 else
                 {
                     System.Windows.Forms.MessageBox.Show("Palette error!", "Tim tool", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                    return 0;
                 }
                 return 1;
             }
             catch (Exception ex)
             {
+                if (fs_clr != null)
+                {
+                    fs_clr.Close();
+                }
                 System.Windows.Forms.MessageBox.Show("An error occured during this operation:\n"+ex.Message, "Tim Tool", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
                 return 0;
             }
@@ -4009,7 +4030,7 @@ namespace TimTool
                     for (i = 0; i < sizeCol; i++)
                     {
                         k = 0;
-                        while (colorPltAll[i] != colorPlt[k])
+                        while (colorPltAll[i] != System.Drawing.Color.FromArgb(color[k].R, color[k].G, color[k].B))
                         {
                             k++;
                         }

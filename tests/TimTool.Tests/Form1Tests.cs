@@ -159,6 +159,20 @@ namespace TimTool.Tests
             }
         }
 
+        // The palette reversed: each index n of the new image becomes 15 - n.
+        [Fact]
+        public void ClutChangeMapsTheNewPixelsOntoTheOriginalPalette()
+        {
+            WriteBmp(P("old.bmp"), 4, 8, 2, Palette16, (x, y) => x + 8 * y);
+            WriteBmp(P("new.bmp"), 4, 8, 2, Palette16.Reverse().ToArray(), (x, y) => (3 * x + y) % 16);
+            byte[] before = Pixels(P("new.bmp"));
+
+            Form.clut_change(P("new.bmp"), P("old.bmp"));
+
+            Assert.Equal(File.ReadAllBytes(P("old.bmp")).Skip(0x36).Take(64), File.ReadAllBytes(P("new.bmp")).Skip(0x36).Take(64));
+            Assert.Equal(before.Select(b => (byte)(0xff - b)), Pixels(P("new.bmp")));
+        }
+
         // 12 pixels a row: 6 bytes and 2 pad bytes.
         [Fact]
         public void MultiImagePacksOneClutPerImage()
