@@ -3070,7 +3070,7 @@ namespace TimTool
 
                                 // Each 5-bit channel is scaled to 0-248 by << 3. Entry 0x801F
                                 // gives R 248, G 0, B 0, STP 1.
-                                TIMdata.CLUT_data[i, j].R = (tmp & (int)0x001f) << 3; //31
+                                TIMdata.CLUT_data[i, j].R = (tmp & 0x001f) << 3; //31
                                 TIMdata.CLUT_data[i, j].G = ((tmp >> 5) & 0x001f) << 3; //992
                                 TIMdata.CLUT_data[i, j].B = ((tmp >> 10) & 0x001f) << 3; //31744
                                 TIMdata.CLUT_data[i, j].STP = ((tmp >> 15) & 0x0001);
@@ -3996,8 +3996,8 @@ namespace TimTool
                         color0 = br_old.ReadByte();
                         color1 = br_new.ReadByte();
 
-                        colorSel[contPalette] = color0 & (int)0x0f;
-                        colorAllIndex[contPalette] = color1 & (int)0x0f;
+                        colorSel[contPalette] = color0 & 0x0f;
+                        colorAllIndex[contPalette] = color1 & 0x0f;
                         bmpcolold[contPalette].R = color[colorSel[contPalette]].R;
                         bmpcolold[contPalette].G = color[colorSel[contPalette]].G;
                         bmpcolold[contPalette].B = color[colorSel[contPalette]].B;
@@ -4215,7 +4215,7 @@ namespace TimTool
                             {
                                 tmp = br_tim.ReadUInt16();
 
-                                TIMdata.CLUT_data[i, j].R = (tmp & (int)0x001f) << 3; //31
+                                TIMdata.CLUT_data[i, j].R = (tmp & 0x001f) << 3; //31
                                 TIMdata.CLUT_data[i, j].G = ((tmp >> 5) & 0x001f) << 3; //992
                                 TIMdata.CLUT_data[i, j].B = ((tmp >> 10) & 0x001f) << 3; //31744
                                 TIMdata.CLUT_data[i, j].STP = ((tmp >> 15) & 0x0001);
