@@ -1404,8 +1404,8 @@ namespace TimTool
                 }
                 else
                 {
-                    // 0x3e9 = 1001, which button2_Click reports as a BMP error.
-                    bit = 0x3e9;
+                    // button2_Click reports 1001 as a BMP error.
+                    bit = 1001;
                 }
 
                 if (br_bmp != null)
@@ -1439,8 +1439,8 @@ namespace TimTool
                     fs_info.Close();
                 }
                 System.Windows.Forms.MessageBox.Show("An error occured during this operation:\n"+ex.Message, "Tim Tool", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
-                // 0x3ea = 1002, the same code the width checks return.
-                return 0x3ea;
+                // The same code the width checks return.
+                return 1002;
             }
         }
 
