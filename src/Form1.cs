@@ -153,7 +153,6 @@ namespace TimTool
                 // Bits 0-2 are the pixel mode and bit 3 is the CLUT flag.
                 int pmode = tmp & 0x7;
 
-                cf = false;
                 cf = (tmp >> 3 & 0x1) == 1;
 
                 checkBox1.Enabled = false;
@@ -1553,8 +1552,7 @@ namespace TimTool
                 // The whole image block, its header included, is kept in palette until the end.
                 int plen = br_tmp.ReadInt32();
                 fs_input.Position = fs_input.Position - 0x4;
-                byte[] palette = new byte[plen];
-                palette = br_tmp.ReadBytes(plen);
+                byte[] palette = br_tmp.ReadBytes(plen);
                 fs_input.Position = 0;
                 bw.Write(br_tmp.ReadBytes(pcl));
                 br_tmp.Close();
