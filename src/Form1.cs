@@ -1549,10 +1549,10 @@ namespace TimTool
                 // CLUT block to copy.
                 pcl = int.Parse(fs_input.Position.ToString());
 
-                // The whole image block, its header included, is kept in palette until the end.
-                int plen = br_tmp.ReadInt32();
+                // The whole image block, its header included, is kept until the end.
+                int imageBlockLen = br_tmp.ReadInt32();
                 fs_input.Position = fs_input.Position - 0x4;
-                byte[] palette = br_tmp.ReadBytes(plen);
+                byte[] imageBlock = br_tmp.ReadBytes(imageBlockLen);
                 fs_input.Position = 0;
                 bw.Write(br_tmp.ReadBytes(pcl));
                 br_tmp.Close();
@@ -1574,7 +1574,7 @@ namespace TimTool
                     System.IO.File.Delete(timBase + "_block" + i.ToString() + ".tim");
                 }
 
-                bw.Write(palette);
+                bw.Write(imageBlock);
 
                 // The new CLUT block length is the entries of all blocks plus one 12-byte header.
                 // Two blocks of two CLUTs give 64 × 2 + 12 = 140.
