@@ -1971,15 +1971,14 @@ namespace TimTool
 
             FileStream fs_bmp = new FileStream(bmpFile, FileMode.Open);
             BinaryReader br_bmp = new BinaryReader(fs_bmp);
-            int padding = 0;
+            int paletteStart = 0;
 
             paletteARGB[] palette = new paletteARGB[16];
             fs_bmp.Position = 0x0A;
             // The 64-byte palette ends where the pixels start, so it begins at offset - 64, which
             // is 0x36 after bmpClutFixer.
-            padding = br_bmp.ReadInt32() - 64;
-            fs_bmp.Position = padding;
-            padding = 0;
+            paletteStart = br_bmp.ReadInt32() - 64;
+            fs_bmp.Position = paletteStart;
 
             for (int i = 0; i < 16; i++)
             {
