@@ -4761,10 +4761,10 @@ namespace TimTool
             Bitmap myBmp = new Bitmap(bmp1_File);
             // Saves a copy at <name>_<bits>bit.bmp, e.g. tex.bmp at 8 bits gives tex_8bit.bmp,
             // replacing any earlier copy.
-            string skip = bmp1_File.Substring(0, bmp1_File.LastIndexOf(".")) + "_" + bitSel.ToString() + "bit.bmp";
-            if (System.IO.File.Exists(skip) == true)
+            string newBmpFile = bmp1_File.Substring(0, bmp1_File.LastIndexOf(".")) + "_" + bitSel.ToString() + "bit.bmp";
+            if (System.IO.File.Exists(newBmpFile) == true)
             {
-                System.IO.File.Delete(skip);
+                System.IO.File.Delete(newBmpFile);
             }
             Bitmap myNewBmp = null;
 
@@ -4791,7 +4791,7 @@ namespace TimTool
                         break;
                     }
             }
-            myNewBmp.Save(skip);
+            myNewBmp.Save(newBmpFile);
             myBmp.Dispose();
             myNewBmp.Dispose();
 
